@@ -10,6 +10,54 @@ namespace Garberex {
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://www.guestrewards.example/webservices/", ConfigurationName="Garberex.MercuryWebServiceSoap")]
+    internal interface MercuryWebServiceSoap {
+        
+        // CODEGEN: Generating message contract since element name DateTimeOnServerResult from namespace http://www.guestrewards.example/webservices/ is not marked nillable
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.guestrewards.example/webservices/DateTimeOnServer", ReplyAction="*")]
+        DateTimeOnServerResponse DateTimeOnServer(DateTimeOnServerRequest request);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://www.guestrewards.example/webservices/DateTimeOnServer", ReplyAction="*")]
+        System.IAsyncResult BeginDateTimeOnServer(DateTimeOnServerRequest request, System.AsyncCallback callback, object asyncState);
+        
+        DateTimeOnServerResponse EndDateTimeOnServer(System.IAsyncResult result);
+        
+        // CODEGEN: Generating message contract since element name astrXML from namespace http://www.guestrewards.example/webservices/ is not marked nillable
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.guestrewards.example/webservices/MercuryRequest", ReplyAction="*")]
+        MercuryRequestResponse MercuryRequest(MercuryRequestRequest request);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://www.guestrewards.example/webservices/MercuryRequest", ReplyAction="*")]
+        System.IAsyncResult BeginMercuryRequest(MercuryRequestRequest request, System.AsyncCallback callback, object asyncState);
+        
+        MercuryRequestResponse EndMercuryRequest(System.IAsyncResult result);
+        
+        // CODEGEN: Generating message contract since element name TRANSACTION_XML from namespace http://www.guestrewards.example/webservices/ is not marked nillable
+        [System.ServiceModel.OperationContractAttribute(Action="http://www.guestrewards.example/webservices/MercuryRequest2", ReplyAction="*")]
+        MercuryRequest2Response MercuryRequest2(MercuryRequest2Request request);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://www.guestrewards.example/webservices/MercuryRequest2", ReplyAction="*")]
+        System.IAsyncResult BeginMercuryRequest2(MercuryRequest2Request request, System.AsyncCallback callback, object asyncState);
+        
+        MercuryRequest2Response EndMercuryRequest2(System.IAsyncResult result);
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    internal class DateTimeOnServerRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="DateTimeOnServer", Namespace="http://www.guestrewards.example/webservices/", Order=0)]
+        public DateTimeOnServerRequestBody Body;
+        
+        public DateTimeOnServerRequest() {
+        }
+        
+        public DateTimeOnServerRequest(DateTimeOnServerRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Runtime.Serialization.DataContractAttribute()]
     internal class DateTimeOnServerRequestBody {
@@ -51,6 +99,22 @@ namespace Garberex {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    internal class MercuryRequestRequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="MercuryRequest", Namespace="http://www.guestrewards.example/webservices/", Order=0)]
+        public MercuryRequestRequestBody Body;
+        
+        public MercuryRequestRequest() {
+        }
+        
+        public MercuryRequestRequest(MercuryRequestRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://www.guestrewards.example/webservices/")]
     internal class MercuryRequestRequestBody {
@@ -67,6 +131,22 @@ namespace Garberex {
         public MercuryRequestRequestBody(string astrXML, string astrError) {
             this.astrXML = astrXML;
             this.astrError = astrError;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    internal class MercuryRequestResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="MercuryRequestResponse", Namespace="http://www.guestrewards.example/webservices/", Order=0)]
+        public MercuryRequestResponseBody Body;
+        
+        public MercuryRequestResponse() {
+        }
+        
+        public MercuryRequestResponse(MercuryRequestResponseBody Body) {
+            this.Body = Body;
         }
     }
     
@@ -95,6 +175,22 @@ namespace Garberex {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    internal class MercuryRequest2Request {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="MercuryRequest2", Namespace="http://www.guestrewards.example/webservices/", Order=0)]
+        public MercuryRequest2RequestBody Body;
+        
+        public MercuryRequest2Request() {
+        }
+        
+        public MercuryRequest2Request(MercuryRequest2RequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://www.guestrewards.example/webservices/")]
     internal class MercuryRequest2RequestBody {
@@ -107,6 +203,22 @@ namespace Garberex {
         
         public MercuryRequest2RequestBody(string TRANSACTION_XML) {
             this.TRANSACTION_XML = TRANSACTION_XML;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    internal class MercuryRequest2Response {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="MercuryRequest2Response", Namespace="http://www.guestrewards.example/webservices/", Order=0)]
+        public MercuryRequest2ResponseBody Body;
+        
+        public MercuryRequest2Response() {
+        }
+        
+        public MercuryRequest2Response(MercuryRequest2ResponseBody Body) {
+            this.Body = Body;
         }
     }
     
@@ -128,6 +240,25 @@ namespace Garberex {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
+    internal class DateTimeOnServerCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public DateTimeOnServerCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public DateTimeOnServerResponse Result {
+            get {
+                RaiseExceptionIfNecessary();
+                return ((DateTimeOnServerResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
     internal class MercuryRequestCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -141,6 +272,25 @@ namespace Garberex {
             get {
                 RaiseExceptionIfNecessary();
                 return ((MercuryRequestResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    internal class MercuryRequest2CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public MercuryRequest2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public MercuryRequest2Response Result {
+            get {
+                RaiseExceptionIfNecessary();
+                return ((MercuryRequest2Response)(this.results[0]));
             }
         }
     }
