@@ -32,8 +32,8 @@ namespace MercuryService
         private readonly List<XElement> members;
         private readonly HashSet<string> rewardCodes;
         private readonly Dictionary<long, Redemption> certificates = new Dictionary<long, Redemption>();
-        private readonly Random random = new Random();
         private long nextCertificate = 7000000001;
+        private int nextTransactionCode = 500001;
         private HttpListener listener;
 
         public MercuryServer(string address, string dataFile)
@@ -161,7 +161,7 @@ namespace MercuryService
             }
             member.SetElementValue("POINT_BALANCE", Balance(member) - points);
             long certificate = nextCertificate++;
-            Redemption redemption = new Redemption { Account = number, TransactionCode = random.Next(100000, 1000000), PointsLeft = points };
+            Redemption redemption = new Redemption { Account = number, TransactionCode = nextTransactionCode++, PointsLeft = points };
             certificates.Add(certificate, redemption);
             return Reply(points, certificate, redemption.TransactionCode);
         }
