@@ -72,13 +72,12 @@ namespace MarsFramework.Helpers
 
         public static void MakeLogEntry(string message, IEvent evt, string appName, object data, Severity severity)
         {
-            string text = data as string ?? (data == null ? "" : GetRequestXml(data));
-            Console.Error.WriteLine("[{0}] {1} {2} (event {3}): {4}{5}{6}", severity, DateTime.Now.ToString("s"), appName, EventId(evt), message, Environment.NewLine, text);
+            WriteEntry(message, evt, appName, data as string ?? (data == null ? "" : GetRequestXml(data)), severity);
         }
 
         public static void MakeLogEntry(string message, IEvent evt, Exception ex, string appName, Severity severity)
         {
-            Console.Error.WriteLine("[{0}] {1} {2} (event {3}): {4}{5}{6}", severity, DateTime.Now.ToString("s"), appName, EventId(evt), message, Environment.NewLine, ex);
+            WriteEntry(message, evt, appName, ex, severity);
         }
 
         public static void CreateEvent(MMSEvent evt)
@@ -113,6 +112,11 @@ namespace MarsFramework.Helpers
                 }
                 return text.ToString();
             }
+        }
+
+        private static void WriteEntry(string message, IEvent evt, string appName, object detail, Severity severity)
+        {
+            Console.Error.WriteLine("[{0}] {1} {2} (event {3}): {4}{5}{6}", severity, DateTime.Now.ToString("s"), appName, EventId(evt), message, Environment.NewLine, detail);
         }
 
         private static string EventId(IEvent evt)
