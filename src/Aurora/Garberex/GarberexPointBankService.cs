@@ -867,6 +867,7 @@ namespace Garberex
             }
             finally
             {
+                CloseGarberexClient(mercuryClient);
                 mercuryClient = null;
             }
             return accountInfoResponse;
@@ -990,6 +991,7 @@ namespace Garberex
             }
             finally
             {
+                CloseGarberexClient(mercuryClient);
                 mercuryClient = null;
             }
             return redeemPointsResponse;
@@ -1040,9 +1042,41 @@ namespace Garberex
             }
             finally
             {
+                CloseGarberexClient(mercuryClient);
                 mercuryClient = null;
             }
             return returnPointsResponse;
+        }
+
+        /// <summary>
+        /// To close the Garberex client's channel, or abort it where it cannot close
+        /// </summary>
+        /// <param name="mercuryClient"></param>
+        private void CloseGarberexClient(MercuryWebServiceSoapClient mercuryClient)
+        {
+            if (mercuryClient == null)
+            {
+                return;
+            }
+            try
+            {
+                if (mercuryClient.State == CommunicationState.Faulted)
+                {
+                    mercuryClient.Abort();
+                }
+                else
+                {
+                    mercuryClient.Close();
+                }
+            }
+            catch (CommunicationException)
+            {
+                mercuryClient.Abort();
+            }
+            catch (TimeoutException)
+            {
+                mercuryClient.Abort();
+            }
         }
         #endregion
 
