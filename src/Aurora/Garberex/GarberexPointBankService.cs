@@ -261,48 +261,48 @@ namespace Garberex
 
         public HoldPointsSearchResult HoldPoints(ImplementationDataObject data)
         {
-            HoldPointsSearchResult HoldPointsSearchResult = null;
+            HoldPointsSearchResult holdPointsSearchResult = null;
             try
             {
-                HoldPointsSearchResult = HoldPoints(data.MethodData as HoldPointsSearchOptions, data.appData, data.iEvent);
+                holdPointsSearchResult = HoldPoints(data.MethodData as HoldPointsSearchOptions, data.appData, data.iEvent);
             }
             catch (Exception ex)
             {
-                if (HoldPointsSearchResult == null)
+                if (holdPointsSearchResult == null)
                 {
-                    HoldPointsSearchResult = new HoldPointsSearchResult();
+                    holdPointsSearchResult = new HoldPointsSearchResult();
                 }
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                 parameters.Add("ExternalServiceCallName", "Garberex");
                 parameters.Add("ErrorCode", this.GetStatusCodeFromErrorMessage(ErrorFields.PROCESS_FAILURE).ToString());
                 parameters.Add("ErrorDescription", "ProcessingError");
-                HoldPointsSearchResult.status = this.PopulateStatus(ErrorFields.PROCESS_FAILURE, parameters, true);
+                holdPointsSearchResult.status = this.PopulateStatus(ErrorFields.PROCESS_FAILURE, parameters, true);
                 EventServiceHelper.MakeLogEntry("ProcessingError", marsEvent, ex, AppDomain.CurrentDomain.FriendlyName, Severity.Error);
             }
-            return HoldPointsSearchResult;
+            return holdPointsSearchResult;
         }
 
         public ServiceStausSearchResult ServiceStatusCheck(ImplementationDataObject data)
         {
-            ServiceStausSearchResult ServiceStausSearchResult = null;
+            ServiceStausSearchResult serviceStatusSearchResult = null;
             try
             {
-                ServiceStausSearchResult = ServiceStatusCheck(data.MethodData as ServiceStatusCheckSearchOptions, data.appData, data.iEvent);
+                serviceStatusSearchResult = ServiceStatusCheck(data.MethodData as ServiceStatusCheckSearchOptions, data.appData, data.iEvent);
             }
             catch (Exception ex)
             {
-                if (ServiceStausSearchResult == null)
+                if (serviceStatusSearchResult == null)
                 {
-                    ServiceStausSearchResult = new ServiceStausSearchResult();
+                    serviceStatusSearchResult = new ServiceStausSearchResult();
                 }
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                 parameters.Add("ExternalServiceCallName", "Garberex");
                 parameters.Add("ErrorCode", this.GetStatusCodeFromErrorMessage(ErrorFields.PROCESS_FAILURE).ToString());
                 parameters.Add("ErrorDescription", "ProcessingError");
-                ServiceStausSearchResult.status = this.PopulateStatus(ErrorFields.PROCESS_FAILURE, parameters, true);
+                serviceStatusSearchResult.status = this.PopulateStatus(ErrorFields.PROCESS_FAILURE, parameters, true);
                 EventServiceHelper.MakeLogEntry("ProcessingError", marsEvent, ex, AppDomain.CurrentDomain.FriendlyName, Severity.Error);
             }
-            return ServiceStausSearchResult;
+            return serviceStatusSearchResult;
         }
         #endregion
 
@@ -1478,30 +1478,30 @@ namespace Garberex
 
         private ReturnPointsSearchResult InitializeReturnPointsResponse()
         {
-            ReturnPointsSearchResult redeemPointsSearchResult = null;
+            ReturnPointsSearchResult returnPointsSearchResult = null;
             try
             {
-                redeemPointsSearchResult = new ReturnPointsSearchResult();
+                returnPointsSearchResult = new ReturnPointsSearchResult();
             }
             catch
             {
                 throw;
             }
-            return redeemPointsSearchResult;
+            return returnPointsSearchResult;
         }
 
         private CancelPointsSearchResult InitializeCancelPointsResponse()
         {
-            CancelPointsSearchResult redeemPointsSearchResult = null;
+            CancelPointsSearchResult cancelPointsSearchResult = null;
             try
             {
-                redeemPointsSearchResult = new CancelPointsSearchResult();
+                cancelPointsSearchResult = new CancelPointsSearchResult();
             }
             catch
             {
                 throw;
             }
-            return redeemPointsSearchResult;
+            return cancelPointsSearchResult;
         }
 
         private ReturnPointsSearchResult ReturnPoints(ReturnPointsSearchOptions searchOptions, ApplicationData appData, IEvent iEvent)
