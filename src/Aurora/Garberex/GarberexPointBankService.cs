@@ -422,27 +422,27 @@ namespace Garberex
                         
                         accountInfoSearchResult.participant.participantConfigurations.participantMiscConfigurations = new Collection<NameValueParameter>();
                         
-                        NameValueParameter garberexStatus1 = new NameValueParameter();
-                        garberexStatus1.parameterName = conHH_Prgm_Status;
-                        garberexStatus1.parameterValue = garberexAccountInfoResponse.HHONORS_PROGRAM_STATUS;
+                        NameValueParameter programStatusParameter = new NameValueParameter();
+                        programStatusParameter.parameterName = conHH_Prgm_Status;
+                        programStatusParameter.parameterValue = garberexAccountInfoResponse.HHONORS_PROGRAM_STATUS;
 
                         //MMS-22543  As per Mercury note, client will change the custom paramater from MemberTierCode to Tier
-                        NameValueParameter garberexStatus2 = new NameValueParameter();
-                        garberexStatus2.parameterName = conTIER;
+                        NameValueParameter tierParameter = new NameValueParameter();
+                        tierParameter.parameterName = conTIER;
 
                         String tierValue = String.Empty;
                         tierValue = garberexAccountInfoResponse.TIER;                       
 
-                        garberexStatus2.parameterValue = tierValue;
+                        tierParameter.parameterValue = tierValue;
 
-                        accountInfoSearchResult.participant.participantConfigurations.participantMiscConfigurations.Add(garberexStatus1);
-                        accountInfoSearchResult.participant.participantConfigurations.participantMiscConfigurations.Add(garberexStatus2);
+                        accountInfoSearchResult.participant.participantConfigurations.participantMiscConfigurations.Add(programStatusParameter);
+                        accountInfoSearchResult.participant.participantConfigurations.participantMiscConfigurations.Add(tierParameter);
 
                         // Populate the "product mix" values - as discussed with Garberex, we'll indicate Consumer, Team-Member, Diamond
                         accountInfoSearchResult.participant.participantIdentity.accountParms = new Collection<AccountParm>();
-                        AccountParm garberexProd1 = new AccountParm();
-                        garberexProd1.parmName = conProductParam;
-                        garberexProd1.parmValue = conProductConsumerValue;
+                        AccountParm productSegmentParm = new AccountParm();
+                        productSegmentParm.parmName = conProductParam;
+                        productSegmentParm.parmValue = conProductConsumerValue;
 
                         if (garberexAccountInfoResponse.PRODUCTS != null && garberexAccountInfoResponse.PRODUCTS.Length > 0)
                         {
@@ -452,23 +452,23 @@ namespace Garberex
                                     garberexProduct.CODE.ToUpper().Contains("TMQA") || garberexProduct.CODE.ToUpper().Contains("TMBP") || garberexProduct.CODE.ToUpper().Contains("TMGM") || garberexProduct.CODE.ToUpper().Contains("TMV"))
                                 {
                                     //Product Segment = "Team-Member", if Product Segment != "Diamond" or "Team-Member"
-                                    garberexProd1.parmValue = conProductTMValue;
+                                    productSegmentParm.parmValue = conProductTMValue;
                                     break;
                                 }
                             }
                         }
 
                         //Product Segment = "Diamond", if Product Segment != "Diamond" or "Team-Member"
-                        if (garberexProd1.parmValue == conProductConsumerValue && tierValue == "D")
+                        if (productSegmentParm.parmValue == conProductConsumerValue && tierValue == "D")
                         {
-                            garberexProd1.parmValue = conProductDiamondValue;
+                            productSegmentParm.parmValue = conProductDiamondValue;
                         }
 
-                        AccountParm garberexProd2 = new AccountParm();
-                        garberexProd2.parmName = conProductSubSegmentParam;
-                        garberexProd2.parmValue = garberexAccountInfoResponse.TIER;
-                        accountInfoSearchResult.participant.participantIdentity.accountParms.Add(garberexProd1);
-                        accountInfoSearchResult.participant.participantIdentity.accountParms.Add(garberexProd2);
+                        AccountParm productSubSegmentParm = new AccountParm();
+                        productSubSegmentParm.parmName = conProductSubSegmentParam;
+                        productSubSegmentParm.parmValue = garberexAccountInfoResponse.TIER;
+                        accountInfoSearchResult.participant.participantIdentity.accountParms.Add(productSegmentParm);
+                        accountInfoSearchResult.participant.participantIdentity.accountParms.Add(productSubSegmentParm);
 
                         accountInfoSearchResult.status = this.PopulateStatus(ErrorFields.SUCCESS, new Dictionary<string, string>(), true);
                     }
@@ -879,7 +879,7 @@ namespace Garberex
             XmlDocument xmldoc;
             string sensitiveNodeValue = "";
             XmlNodeList sensitiveInfoNodes;
-            String[] Info = null;
+            String[] sensitiveInfoPaths = null;
 
             try
             {
@@ -892,9 +892,9 @@ namespace Garberex
                 if (message != null && !string.IsNullOrWhiteSpace(sensitiveInfo))
                 {
                     // parse the sensitive node xpaths. multiple nodes delimited by ;
-                    Info = sensitiveInfo.Split(';');
+                    sensitiveInfoPaths = sensitiveInfo.Split(';');
 
-                    if (Info != null && Info.Length > 0)
+                    if (sensitiveInfoPaths != null && sensitiveInfoPaths.Length > 0)
                     {
                         // xml document to load message
                         xmldoc = new System.Xml.XmlDocument();
@@ -902,7 +902,7 @@ namespace Garberex
                         xmldoc.LoadXml(message);
                         if (xmldoc != null)
                         {
-                            foreach (string nodePath in Info)
+                            foreach (string nodePath in sensitiveInfoPaths)
                             {
                                 sensitiveInfoNodes = xmldoc.SelectNodes(nodePath);
 
@@ -940,7 +940,7 @@ namespace Garberex
             {
                 xmldoc = null;
                 sensitiveInfoNodes = null;
-                Info = null;
+                sensitiveInfoPaths = null;
             }
 
             return message;
