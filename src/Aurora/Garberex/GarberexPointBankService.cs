@@ -1400,7 +1400,7 @@ namespace Garberex
                 marsEvent = iEvent;
                 demographicsSearchResult = new DemographicsSearchResult();
                 demographicsSearchResult.status = this.PopulateStatus(ErrorFields.NOT_IMPLEMENTED, null, true);
-                EventServiceHelper.MakeLogEntry("DemographicsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, (object)demographicsSearchResult, Severity.Information);
+                EventServiceHelper.MakeLogEntry("DemographicsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, demographicsSearchResult, Severity.Information);
             }
             catch
             {
@@ -1417,7 +1417,7 @@ namespace Garberex
                 marsEvent = iEvent;
                 issuePointsSearchResult = new IssuePointsSearchResult();
                 issuePointsSearchResult.status = this.PopulateStatus(ErrorFields.NOT_IMPLEMENTED, null, true);
-                EventServiceHelper.MakeLogEntry("IssuePointsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, (object)issuePointsSearchResult, Severity.Information);
+                EventServiceHelper.MakeLogEntry("IssuePointsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, issuePointsSearchResult, Severity.Information);
             }
             catch
             {
@@ -1434,7 +1434,7 @@ namespace Garberex
                 marsEvent = iEvent;
                 pointBalanceSearchResult = new PointBalanceSearchResult();
                 pointBalanceSearchResult.status = this.PopulateStatus(ErrorFields.NOT_IMPLEMENTED, null, true);
-                EventServiceHelper.MakeLogEntry("PointBalanceResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, (object)pointBalanceSearchResult, Severity.Information);
+                EventServiceHelper.MakeLogEntry("PointBalanceResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, pointBalanceSearchResult, Severity.Information);
             }
             catch
             {
@@ -1531,7 +1531,7 @@ namespace Garberex
                 marsEvent = iEvent;
                 reversePointsSearchResult = new ReversePointsSearchResult();
                 reversePointsSearchResult.status = this.PopulateStatus(ErrorFields.NOT_IMPLEMENTED, null, true);
-                EventServiceHelper.MakeLogEntry("ReversePointsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, (object)reversePointsSearchResult, Severity.Information);
+                EventServiceHelper.MakeLogEntry("ReversePointsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, reversePointsSearchResult, Severity.Information);
             }
             catch
             {
@@ -1548,7 +1548,7 @@ namespace Garberex
                 marsEvent = iEvent;
                 transactionSearchResult = new TransactionSearchResult();
                 transactionSearchResult.status = this.PopulateStatus(ErrorFields.NOT_IMPLEMENTED, null, true);
-                EventServiceHelper.MakeLogEntry("TransactionHistoryResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, (object)transactionSearchResult, Severity.Information);
+                EventServiceHelper.MakeLogEntry("TransactionHistoryResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, transactionSearchResult, Severity.Information);
             }
             catch
             {
@@ -1684,7 +1684,7 @@ namespace Garberex
                 marsEvent = iEvent;
                 holdPointsSearchResult = new HoldPointsSearchResult();
                 holdPointsSearchResult.status = this.PopulateStatus(ErrorFields.NOT_IMPLEMENTED, null, true);
-                EventServiceHelper.MakeLogEntry("HoldPointsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, (object)holdPointsSearchResult, Severity.Information);
+                EventServiceHelper.MakeLogEntry("HoldPointsResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, holdPointsSearchResult, Severity.Information);
             }
             catch
             {
@@ -1700,7 +1700,7 @@ namespace Garberex
                 marsEvent = iEvent;
                 serviceStatusSearchResult = new ServiceStausSearchResult();
                 serviceStatusSearchResult.status = this.PopulateStatus(ErrorFields.NOT_IMPLEMENTED, null, true);
-                EventServiceHelper.MakeLogEntry("ServiceStatusCheckResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, (object)serviceStatusSearchResult, Severity.Information);
+                EventServiceHelper.MakeLogEntry("ServiceStatusCheckResponse", marsEvent, AppDomain.CurrentDomain.FriendlyName, serviceStatusSearchResult, Severity.Information);
             }
             catch
             {
