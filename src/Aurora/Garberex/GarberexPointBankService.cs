@@ -430,8 +430,7 @@ namespace Garberex
                         NameValueParameter tierParameter = new NameValueParameter();
                         tierParameter.parameterName = conTIER;
 
-                        String tierValue = String.Empty;
-                        tierValue = garberexAccountInfoResponse.TIER;                       
+                        String tierValue = garberexAccountInfoResponse.TIER;
 
                         tierParameter.parameterValue = tierValue;
 
