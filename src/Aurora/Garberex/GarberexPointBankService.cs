@@ -330,7 +330,7 @@ namespace Garberex
                 accountInfoSearchResult = ProcessAccountInfoResponse(accountInfoRequest);
 
                 // If Garberex is configured for this feature and if Garberex AccountInfo is successful, also call the MARS-GetGiftEligibilityInfo API...
-                if (!string.IsNullOrEmpty(appData.GetAttributeValueByCd("ClientIdentifier")) && accountInfoSearchResult.status != null && accountInfoSearchResult.status.StatusCode == 200)
+                if (!string.IsNullOrEmpty(appData.GetAttributeValueByCd("ClientIdentifier")) && accountInfoSearchResult.status != null && accountInfoSearchResult.status.StatusCode == GetStatusCodeFromErrorMessage(ErrorFields.SUCCESS))
                 {
                     getGiftEligibilityInfo(participantIdentity, appData, ref accountInfoSearchResult);
                 }
