@@ -357,7 +357,7 @@ namespace Garberex
                     // Preprocess the response XML to replace ampersands...
                     string sResponseXmlCopied = response.Body.astrXML.Replace("&", "&amp;");
 
-                    // Step 1: Check for error response by checking TRANSACTION_STATUS in the response
+                    // Check for error response by checking TRANSACTION_STATUS in the response
                     XmlDocument dom = new XmlDocument();
                     dom.XmlResolver = null;
                     dom.LoadXml(sResponseXmlCopied);
@@ -675,7 +675,7 @@ namespace Garberex
 
                 if (serviceCallStatus.StatusCode == GetStatusCodeFromErrorMessage(ErrorFields.SUCCESS))
                 {
-                    // Step 1: Check for error response by checking TRANSACTION_STATUS in the response
+                    // Check for error response by checking TRANSACTION_STATUS in the response
                     XmlDocument dom = new XmlDocument();
                     dom.XmlResolver = null;
                     dom.LoadXml(response.Body.astrXML);
@@ -726,7 +726,7 @@ namespace Garberex
 
                 if (serviceCallStatus.StatusCode == GetStatusCodeFromErrorMessage(ErrorFields.SUCCESS))
                 {
-                    // Step 1: Check for error response by checking TRANSACTION_STATUS in the response
+                    // Check for error response by checking TRANSACTION_STATUS in the response
                     XmlDocument dom = new XmlDocument();
                     dom.XmlResolver = null;
                     dom.LoadXml(response.Body.astrXML);
@@ -779,7 +779,7 @@ namespace Garberex
 
                 if (serviceCallStatus.StatusCode == GetStatusCodeFromErrorMessage(ErrorFields.SUCCESS))
                 {
-                    // Step 1: Check for error response by checking TRANSACTION_STATUS in the response
+                    // Check for error response by checking TRANSACTION_STATUS in the response
                     XmlDocument dom = new XmlDocument();
                     dom.XmlResolver = null;
                     dom.LoadXml(response.Body.astrXML);
