@@ -595,6 +595,7 @@ namespace Garberex
             if (reasonCode == "SM057")// Registration process complete - account number email sent to participants on primary and secondary email
             {
                 // Just Pass through...
+                severStatus = this.PopulateStatus(ErrorFields.SUCCESS, null, true);
                 severStatus.DisplayMessage = reasonDescription;
                 return severStatus;
             }
